@@ -1,0 +1,22 @@
+using System.ServiceModel;
+
+namespace KactusDiscovery
+{
+    /// <summary>
+    /// Builds the WCF channel to the application server. The service of contract T listens at
+    /// net.tcp://host:port/ followed by the contract's name.
+    /// </summary>
+    public class ServiceWrapper<T>
+    {
+        public T Channel { get; private set; }
+
+        public ServiceWrapper(string valueA, string valueB)
+        {
+            // valueA is the server's host and valueB its port. The contract requires a session,
+            // which net.tcp gives.
+            var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
+                new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name));
+            Channel = factory.CreateChannel();
+        }
+    }
+}
