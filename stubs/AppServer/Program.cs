@@ -40,15 +40,23 @@ namespace AppServer
         }
 
         /// <summary>
-        /// Builds the answer to an operation: its name, the session's user and company and the
-        /// values it received.
+        /// Every operation but the login and the date needs a session that has logged in.
         /// </summary>
-        string Eco(string operacion, params object[] valores)
+        void ExigirUsuario(string operacion)
         {
             if (usuario == null)
             {
                 throw new FaultException(operacion + ": no hay un usuario conectado en esta sesion");
             }
+        }
+
+        /// <summary>
+        /// Builds the answer to an operation: its name, the session's user and company and the
+        /// values it received.
+        /// </summary>
+        string Eco(string operacion, params object[] valores)
+        {
+            ExigirUsuario(operacion);
             return operacion + " " + usuario + "@" + empresa + ": " + string.Join("; ", valores);
         }
 
@@ -133,13 +141,13 @@ namespace AppServer
 
         public int GenerarRMT(object[] pDataIN)
         {
-            Eco("GenerarRMT", Describir(pDataIN));
+            ExigirUsuario("GenerarRMT");
             return pDataIN.Length;
         }
 
         public void AsignaEmpresa(object[] pDataIN)
         {
-            Eco("AsignaEmpresa", Describir(pDataIN));
+            ExigirUsuario("AsignaEmpresa");
             empresa = Convert.ToString(pDataIN[0]);
         }
 
