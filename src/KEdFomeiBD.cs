@@ -310,8 +310,12 @@ namespace KEdFomeiBD
             // dropped connection.
             g_valueA = valueA;
             g_valueB = valueB;
-            // Each call creates a new wrapper and replaces the channel. The previous channel is
-            // not closed here.
+            // Each call creates a new wrapper and replaces the channel. The previous channel may
+            // have lost its connection, so it is aborted rather than closed.
+            if (this.com != null)
+            {
+                ((IClientChannel)this.com).Abort();
+            }
             var w = new ServiceWrapper<IKEdFomeiWCF>(valueA, valueB);
             com = w.Channel;
         }
@@ -580,7 +584,20 @@ namespace KEdFomeiBD
                     }
                     else
                     {
-                        channel.Close();
+                        // Close can fail on a lost connection or time out; the channel is then
+                        // aborted so that it is released all the same.
+                        try
+                        {
+                            channel.Close();
+                        }
+                        catch (CommunicationException)
+                        {
+                            channel.Abort();
+                        }
+                        catch (TimeoutException)
+                        {
+                            channel.Abort();
+                        }
                     }
                 }
             }

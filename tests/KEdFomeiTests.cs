@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 using AppServer;
@@ -176,10 +177,14 @@ namespace KEdFomeiBD.Tests
         public void PerdidaDeConexion_ReconectaORecuerdaLaInactividad()
         {
             Login("ana");
+            var perdido = (ICommunicationObject)typeof(KEdFomei)
+                .GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(kedfomei);
             ReiniciarServidor();
             // EjecutarSQL and AS_GetRecords reconnect, log in again as ana and repeat the call.
             Assert.Equal(1, kedfomei.EjecutarSQL(new object[] { "SELECT 1" }, out datos, out error));
             Assert.Equal(new object[] { "EjecutarSQL ana@: 1 ['SELECT 1']" }, (object[])datos);
+            // The reconnect released the channel that lost its session.
+            Assert.Equal(CommunicationState.Closed, perdido.State);
             ReiniciarServidor();
             object parametros = "p1";
             object owner = null;

@@ -17,6 +17,9 @@ namespace KactusDiscovery
             var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
                 new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name));
             Channel = factory.CreateChannel();
+            // The factory serves this channel alone, so it goes when the channel is closed or
+            // aborted.
+            ((ICommunicationObject)Channel).Closed += delegate { factory.Abort(); };
         }
     }
 }
