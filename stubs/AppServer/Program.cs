@@ -33,8 +33,8 @@ namespace AppServer
 
         static void Main(string[] args)
         {
-            Abrir(int.Parse(args[0]));
-            Console.WriteLine("AppServer escuchando en net.tcp://localhost:" + args[0] + "/IKEdFomeiWCF");
+            var host = Abrir(int.Parse(args[0]));
+            Console.WriteLine("AppServer escuchando en " + host.Description.Endpoints[0].Address);
             // Reads no input, so that it can run in the background until it is stopped.
             Thread.Sleep(Timeout.Infinite);
         }
