@@ -14,7 +14,7 @@ namespace KEdFomeiBD
     [ComVisible(true),Guid("FEE7AC2B-D926-42CD-B842-C9BE7E059A01")]
     public interface IKEdFomei
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStPuerto);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();
@@ -45,8 +45,8 @@ namespace KEdFomeiBD
         object g_data_in;
         object g_data_out;
         string g_Txterror;
-        string g_valueA;
-        string g_valueB;
+        string g_servidor;
+        string g_puerto;
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
             try
@@ -295,7 +295,7 @@ namespace KEdFomeiBD
         /// </summary>
         private void InicializaServer()
         {
-            this.Set_Appserver(g_valueA, g_valueB);
+            this.Set_Appserver(g_servidor, g_puerto);
             // Only a login result of 1 counts as failure here. A login that hits a communication
             // error or timeout returns 0, so the caller still goes on to retry its own call on the
             // new channel.
@@ -304,19 +304,19 @@ namespace KEdFomeiBD
                 throw new COMException(g_Txterror);
             }
         }
-        public void  Set_Appserver(string valueA, string valueB)
+        public void  Set_Appserver(string pStServidor, string pStPuerto)
         {
             // The endpoint values are stored so InicializaServer can rebuild the channel after a
             // dropped connection.
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_servidor = pStServidor;
+            g_puerto = pStPuerto;
             // Each call creates a new wrapper and replaces the channel. The previous channel may
             // have lost its connection, so it is aborted rather than closed.
             if (this.com != null)
             {
                 ((IClientChannel)this.com).Abort();
             }
-            var w = new ServiceWrapper<IKEdFomeiWCF>(valueA, valueB);
+            var w = new ServiceWrapper<IKEdFomeiWCF>(pStServidor, pStPuerto);
             com = w.Channel;
         }
 

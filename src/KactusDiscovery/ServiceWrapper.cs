@@ -10,12 +10,12 @@ namespace KactusDiscovery
     {
         public T Channel { get; private set; }
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string servidor, string puerto)
         {
-            // valueA is the server's host and valueB its port. The contract requires a session,
+            // servidor is the server's host and puerto its port. The contract requires a session,
             // which net.tcp gives.
             var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
-                new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name));
+                new EndpointAddress("net.tcp://" + servidor + ":" + puerto + "/" + typeof(T).Name));
             Channel = factory.CreateChannel();
             // The factory serves this channel alone, so it goes when the channel is closed or
             // aborted.
