@@ -37,7 +37,7 @@ namespace KEdFomeiBD
         /// Text shown to the COM caller when a call fails from a timeout or lost connection and is
         /// not retried.
         /// </summary>
-        string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        string MensajeInactividad = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         /// <summary>
         /// g_data_in holds the last login input for replay on reconnect. g_data_out and g_Txterror
         /// receive the replayed login's output and error text.
@@ -170,7 +170,7 @@ namespace KEdFomeiBD
             {
                 // Here a timeout is not retried. The caller gets the inactivity message prefixed
                 // with the exception type name.
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (System.Exception ex)
             {
@@ -197,7 +197,7 @@ namespace KEdFomeiBD
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (System.Exception ex)
             {
@@ -224,7 +224,7 @@ namespace KEdFomeiBD
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (System.Exception ex)
             {
@@ -251,7 +251,7 @@ namespace KEdFomeiBD
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (System.Exception ex)
             {
@@ -277,7 +277,7 @@ namespace KEdFomeiBD
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (System.Exception ex)
             {
@@ -387,11 +387,11 @@ namespace KEdFomeiBD
             catch (System.ServiceModel.CommunicationException ex)
             {
                 // Generic does not reconnect on a lost connection; the caller must log in again.
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (System.Exception ex)
             {
@@ -413,11 +413,11 @@ namespace KEdFomeiBD
             {
                 // The two spaces separate the exception type name from the message text in this
                 // group of methods.
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (System.Exception ex)
             {
@@ -436,11 +436,11 @@ namespace KEdFomeiBD
             }
             catch (System.ServiceModel.CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (System.Exception ex)
             {
@@ -465,11 +465,11 @@ namespace KEdFomeiBD
             }
             catch (System.ServiceModel.CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (System.Exception ex)
             {
@@ -491,11 +491,11 @@ namespace KEdFomeiBD
             }
             catch (System.ServiceModel.CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (System.Exception ex)
             {
@@ -516,11 +516,11 @@ namespace KEdFomeiBD
             }
             catch (System.ServiceModel.CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (System.Exception ex)
             {
