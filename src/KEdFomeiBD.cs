@@ -51,10 +51,9 @@ namespace KEdFomeiBD
         {
             try
             {
-                object sRes = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 // DBNull is returned instead of null so a COM caller gets an empty variant it can
                 // test for.
-                return sRes ?? DBNull.Value;
+                return com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData) ?? DBNull.Value;
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -68,16 +67,14 @@ namespace KEdFomeiBD
                 // again and repeating the call once. If the retry fails, its exception leaves this
                 // method without being turned into a COMException.
                 InicializaServer();
-                object sRes = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return sRes ?? DBNull.Value;
+                return com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData) ?? DBNull.Value;
             }
             catch (System.TimeoutException ex)
             {
                 // A timeout is treated like a dropped connection: reconnect, log in again and
                 // repeat the call once.
                 InicializaServer();
-                object sRes = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return sRes ?? DBNull.Value;
+                return com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData) ?? DBNull.Value;
             }
             catch (System.Exception ex)
             {
@@ -153,8 +150,7 @@ namespace KEdFomeiBD
 
             try
             {
-                object Result = com.AS_DataRequest(ProviderName, parms);
-                return Result;
+                return com.AS_DataRequest(ProviderName, parms);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -163,8 +159,7 @@ namespace KEdFomeiBD
             catch (System.ServiceModel.CommunicationException ex)
             {
                 InicializaServer();
-                object Result = com.AS_DataRequest(ProviderName, parms);
-                return Result;
+                return com.AS_DataRequest(ProviderName, parms);
             }
             catch (System.TimeoutException ex)
             {
@@ -182,8 +177,7 @@ namespace KEdFomeiBD
         {
             try
             {
-                object Result = com.AS_GetProviderNames();
-                return Result;
+                return com.AS_GetProviderNames();
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -192,8 +186,7 @@ namespace KEdFomeiBD
             catch (System.ServiceModel.CommunicationException ex)
             {
                 InicializaServer();
-                object Result = com.AS_GetProviderNames();
-                return Result;
+                return com.AS_GetProviderNames();
             }
             catch (System.TimeoutException ex)
             {
@@ -209,8 +202,7 @@ namespace KEdFomeiBD
         {
             try
             {
-                object Results = com.AS_GetParams(ProviderName, ref OwnerData);
-                return Results;
+                return com.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -219,8 +211,7 @@ namespace KEdFomeiBD
             catch (System.ServiceModel.CommunicationException ex)
             {
                 InicializaServer();
-                object Results = com.AS_GetParams(ProviderName, ref OwnerData);
-                return Results;
+                return com.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (System.TimeoutException ex)
             {
@@ -236,8 +227,7 @@ namespace KEdFomeiBD
         {
             try
             {
-                object Result = com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
-                return Result;
+                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -246,8 +236,7 @@ namespace KEdFomeiBD
             catch (System.ServiceModel.CommunicationException ex)
             {
                 InicializaServer();
-                object Result = com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
-                return Result;
+                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (System.TimeoutException ex)
             {
@@ -316,8 +305,7 @@ namespace KEdFomeiBD
             {
                 ((IClientChannel)this.com).Abort();
             }
-            var w = new ServiceWrapper<IKEdFomeiWCF>(pStServidor, pStPuerto);
-            com = w.Channel;
+            com = new ServiceWrapper<IKEdFomeiWCF>(pStServidor, pStPuerto).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
@@ -402,8 +390,7 @@ namespace KEdFomeiBD
         {
             try
             {
-                DateTime result = com.BuscarFechaServidor();
-                return result;
+                return com.BuscarFechaServidor();
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -482,8 +469,7 @@ namespace KEdFomeiBD
             try
             {
                 object[] data_in = ((object[])pDataIN);
-                int result = com.GenerarRMT(data_in);
-                return result;
+                return com.GenerarRMT(data_in);
             }
             catch (System.ServiceModel.FaultException ex)
             {
