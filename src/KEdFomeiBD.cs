@@ -442,9 +442,9 @@ namespace KEdFomeiBD
                 // The array argument arrives from COM as a variant and must hold an object[], or
                 // the cast throws and is reported as a COMException.
                 object[] arrPrograma = ((object[])pArrPrograma);
-                object[] pDataOut;
-                com.BuscarPathProgramaArreglo(arrPrograma, pStParams, pStTipUsua, pStCodUsua, out pDataOut);
-                pDataOUT = pDataOut;
+                object[] data_out;
+                com.BuscarPathProgramaArreglo(arrPrograma, pStParams, pStTipUsua, pStCodUsua, out data_out);
+                pDataOUT = data_out;
             }
             catch (System.ServiceModel.FaultException ex)
             {
