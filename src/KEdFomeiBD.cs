@@ -93,7 +93,7 @@ namespace KEdFomeiBD
             object[] parms;
             // The service expects object[]. A single value, such as the empty string from a
             // DBNull, is wrapped so that, for example, "" becomes { "" }.
-            if(Params is object[] && !(Params is DBNull))
+            if(Params is object[])
             { parms = ((object[])Params); }
             else
             {
