@@ -554,35 +554,33 @@ namespace KEdFomeiBD
 
         public void Dispose()
         {
+            if (this.com != null)
             {
-                if (this.com != null)
+                // The generated proxy also implements IClientChannel, which lets its state be
+                // checked and the channel be closed.
+                IClientChannel channel = (IClientChannel)this.com;
+                // Abort the channel if the channel is faulted.
+                if (channel.State == CommunicationState.Faulted)
                 {
-                    // The generated proxy also implements IClientChannel, which lets its state be
-                    // checked and the channel be closed.
-                    IClientChannel channel = (IClientChannel)this.com;
-                    // Abort the channel if the channel is faulted.
-                    if (channel.State == CommunicationState.Faulted)
+                    // Close on a faulted channel throws, so a faulted channel is aborted
+                    // instead.
+                    channel.Abort();
+                }
+                else
+                {
+                    // Close can fail on a lost connection or time out; the channel is then
+                    // aborted so that it is released all the same.
+                    try
                     {
-                        // Close on a faulted channel throws, so a faulted channel is aborted
-                        // instead.
+                        channel.Close();
+                    }
+                    catch (CommunicationException)
+                    {
                         channel.Abort();
                     }
-                    else
+                    catch (TimeoutException)
                     {
-                        // Close can fail on a lost connection or time out; the channel is then
-                        // aborted so that it is released all the same.
-                        try
-                        {
-                            channel.Close();
-                        }
-                        catch (CommunicationException)
-                        {
-                            channel.Abort();
-                        }
-                        catch (TimeoutException)
-                        {
-                            channel.Abort();
-                        }
+                        channel.Abort();
                     }
                 }
             }
